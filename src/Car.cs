@@ -145,6 +145,7 @@ public class Car : NeuralNetwork
         float accelerationInput = outputs[1];
 
         speedVector = transform.up * (accelerationInput * acceleration);                                                // transform is this.gameObject.transform
+        rb.AddForce(speedVector);
         speed = rb.velocity.magnitude;
         // Keeps speed within minSpeed and maxSpeed. A zero velocity normalizes to zero, so the
         // minimum cannot restart a stopped bike.

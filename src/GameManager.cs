@@ -69,6 +69,7 @@ public class GameManager : MonoBehaviour
         }
         else
         {
+            fitnessCar = new NeuralNetwork(layers);
             for (int i = 0; i < populationSize; i++)    // Inicializate First generation motorbikes
             {
                 Vector3 initPos =  spawnPoint[level].transform.position;
@@ -256,6 +257,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void Retire()
     {
+        layers = retireController.GetBrain();
         generationNumber = 1;
         ChangeLevel(0);
         levelsUnocked = 0 ; 

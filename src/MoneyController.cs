@@ -49,7 +49,7 @@ public class MoneyController : MonoBehaviour
         else if (money >= 1000){
             moneyText = (Math.Round((double)(money / 1000), 3)) + "K";
         }
-        else if (money > 0){
+        else if (money >= 0){
             moneyText = (Math.Round((double)(money),1)) + "";
         }
         moneyDisplay.text = "Money: " + moneyText;
