@@ -45,7 +45,7 @@ public class GameManager : MonoBehaviour
         levelsUnocked = PlayerPrefs.GetInt("levelsUnocked", 0);
         level = PlayerPrefs.GetInt("level", 0);
         // Level objects are numbered from 1 while the level index starts at 0.
-        GameObject.Find("Grid/Lvl " + (level + 1) + "/CheckPoints").SetActive(true);
+        GameObject.Find("Grid/Lvl " + (level + 1)).transform.Find("CheckPoints").gameObject.SetActive(true);
 
         retireController = GetComponentInChildren<RetireController>();
         moneyController = GetComponentInChildren<MoneyController>();
@@ -244,7 +244,7 @@ public class GameManager : MonoBehaviour
     {
         int j = level;
         GameObject.Find("Grid/Lvl " + (j + 1) + "/CheckPoints").SetActive(false);
-        GameObject.Find("Grid/Lvl " + (i + 1) + "/CheckPoints").SetActive(true);
+        GameObject.Find("Grid/Lvl " + (i + 1)).transform.Find("CheckPoints").gameObject.SetActive(true);
         level = i;
         PlayerPrefs.SetInt("level", level);
         DestroyAll();

@@ -166,15 +166,19 @@ namespace UnityEngine
             return found != null || transform.parent == null ? found : transform.parent.gameObject.GetComponentInParent<T>();
         }
 
-        /// <summary>An active object by name; a path such as "Grid/Lvl 3/CheckPoints" starts at an
-        /// active root and walks its children, inactive ones included.</summary>
+        /// <summary>An active object by name; a path such as "Grid/Lvl 3/CheckPoints" starts at a
+        /// root and walks its children.</summary>
         public static GameObject Find(string name)
         {
             int slash = name.IndexOf('/');
             string first = slash < 0 ? name : name.Substring(0, slash);
             foreach (GameObject o in EngineLoop.objects)
-                if (o.name == first && o.activeInHierarchy && (slash < 0 || o.transform.parent == null))
-                    return slash < 0 ? o : o.transform.Find(name.Substring(slash + 1))?.gameObject;
+                if (o.name == first && (slash < 0 || o.transform.parent == null))
+                {
+                    GameObject found = slash < 0 ? o : o.transform.Find(name.Substring(slash + 1))?.gameObject;
+                    if (found != null && found.activeInHierarchy)
+                        return found;
+                }
             return null;
         }
 

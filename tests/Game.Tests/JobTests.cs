@@ -145,9 +145,12 @@ public class JobTests
 
         Assert.Contains("Camera: Main Camera 2 at 120, 12", Play.Do("GameManager.ChangeLevel 1"));
         Assert.Equal(1, PlayerPrefs.GetInt("level"));
-        Assert.False(GameObject.Find("Grid/Lvl 1/CheckPoints").activeSelf);
-        Assert.True(GameObject.Find("Grid/Lvl 2/CheckPoints").activeSelf);
+        Assert.Null(GameObject.Find("Grid/Lvl 1/CheckPoints"));
+        Assert.NotNull(GameObject.Find("Grid/Lvl 2/CheckPoints"));
         Assert.True(Play.Until(() => Play.Bikes().Length == 5 && Play.Bikes().All(c => c.transform.position.x > 100f), 10));
+
+        Assert.Contains("Camera: Main Camera 1 at 20, 12", Play.Do("GameManager.ChangeLevel 0"));
+        Assert.NotNull(GameObject.Find("Grid/Lvl 1/CheckPoints"));
     }
 
     [Fact]
