@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.Advertisements;
 
@@ -20,13 +21,14 @@ public class AdManager : MonoBehaviour
         }
     }
 
-    public void ShowAd()
+    public IEnumerator ShowAd()
     {
         float time = 0;
         Debug.Log(Advertisement.IsReady());
         while (!Advertisement.IsReady("StartGame") && time < 5f)
         {
             time += Time.deltaTime;
+            yield return null;
         }
         if(Advertisement.IsReady("StartGame")){
             Advertisement.Show("StartGame");

@@ -59,7 +59,7 @@ public class GameManager : MonoBehaviour
         fitnessCar =  lastFitnessCar.LoadNeuralNetwork();
         CarPopulation = new GameObject[populationSize];
 
-        gameObject.GetComponent<AdManager>().ShowAd();
+        StartCoroutine(gameObject.GetComponent<AdManager>().ShowAd());
 
         // Once a save exists, the first wave is bred from the loaded network instead of being
         // initialized from layers.

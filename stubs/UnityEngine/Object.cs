@@ -1,6 +1,7 @@
 // Plain stand-in for the Unity engine, written for this game's scripts: objects, components and
 // the scene's hierarchy.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -99,6 +100,14 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool started;
+
+        /// <summary>Runs the routine to its first yield; the frame loop resumes it after each
+        /// Update until it ends or its object goes.</summary>
+        public void StartCoroutine(IEnumerator routine)
+        {
+            if (routine.MoveNext())
+                EngineLoop.routines.Add((this, routine));
+        }
     }
 
     public sealed class GameObject : Object

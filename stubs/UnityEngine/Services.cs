@@ -13,10 +13,11 @@ namespace UnityEngine.Advertisements
         /// <summary>True for 5 s of unscaled frame time after Show.</summary>
         public static bool isShowing => EngineLoop.unscaledTime < showingUntil;
 
-        public static bool IsReady() => true;
+        /// <summary>Ads load during the scene's first frame and are ready from its second.</summary>
+        public static bool IsReady() => EngineLoop.frames - EngineLoop.sceneStart > 1;
 
         /// <summary>Only the "StartGame" placement is ready.</summary>
-        public static bool IsReady(string placementId) => placementId == "StartGame";
+        public static bool IsReady(string placementId) => placementId == "StartGame" && IsReady();
 
         public static void Show(string placementId)
         {

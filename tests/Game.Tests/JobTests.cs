@@ -227,7 +227,8 @@ public class JobTests
     [Fact]
     public void The_start_ad_stops_game_time_while_it_shows()
     {
-        Assert.Contains("Ad shown: StartGame", Play.Printed(() => Play.New(("tutorialDone", 1))));
+        Assert.DoesNotContain("Ad shown", Play.Printed(() => Play.New(("tutorialDone", 1))));
+        Assert.Contains("Ad shown: StartGame", Play.Printed(() => Play.Do("0.02")));
         string time = Play.Line(Play.Do("1"), "Time");
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal(time, Play.Line(Play.Do("3.9"), "Time"));
