@@ -121,9 +121,8 @@ public class RetireController : MonoBehaviour {
 	{
 		MesagePanel.SetActive (true);
 		if (retireLevel == 1) {
-			// Uses an exact match, so the bonus text only appears when levelsUnocked is exactly 3,
-			// although Retire accepts 3 or more.
-			if (GetComponentInParent<GameManager>().levelsUnocked == 3)
+			// Matches Retire, which grants the bonus from 3 unlocked levels on.
+			if (GetComponentInParent<GameManager>().levelsUnocked >= 3)
 			{
 				MessageTextDisplay.text = "CONGRATULATIONS!!\n\n"+
 											"You have mastered level 3!\n\n" +
@@ -139,7 +138,7 @@ public class RetireController : MonoBehaviour {
 		}
 		else if (retireLevel == 2)
 		{
-			if (GetComponentInParent<GameManager>().levelsUnocked == 6)
+			if (GetComponentInParent<GameManager>().levelsUnocked >= 6)
 			{
 				MessageTextDisplay.text = "CONGRATULATIONS!!\n\n"+
 											"You have mastered level 6!\n\n" +

@@ -156,6 +156,9 @@ public class JobTests
     [Fact]
     public void Retiring_after_level_3_raises_the_tier_resets_progress_and_grows_the_brain()
     {
+        Play.New(("retireLevel", 2), ("levelsUnocked", 7));
+        Assert.Contains("CONGRATULATIONS", Play.Do("RetireController.RetireMessage"));
+
         Play.New(("levelsUnocked", 3), ("speedPoints", 2), ("generationNumber", 7), ("money", 500f));
         Play.Do("6");
         Assert.Contains("CONGRATULATIONS", Play.Do("RetireController.RetireMessage"));
