@@ -267,6 +267,12 @@ public class GameManager : MonoBehaviour
         
         fitnessCar = new NeuralNetwork(layers);
         fitnessCar.SaveNeuralNetwork(new NeuralNetwork(layers));
+        // A 3-lap winner held from the old tier would otherwise parent the next wave with its
+        // smaller brain.
+        if (finish_line.winnerCar != null)
+        {
+            Destroy(finish_line.winnerCar);
+        }
 
 
     }

@@ -159,8 +159,8 @@ public class JobTests
         Play.New(("retireLevel", 2), ("levelsUnocked", 7));
         Assert.Contains("CONGRATULATIONS", Play.Do("RetireController.RetireMessage"));
 
-        Play.New(("levelsUnocked", 3), ("speedPoints", 2), ("generationNumber", 7), ("money", 500f));
-        Play.Do("6");
+        Play.New(("levelsUnocked", 2), ("level", 2), ("speedPoints", 2), ("generationNumber", 7), ("money", 500f));
+        Assert.True(Play.Until(() => Play.Find<TimeControler>().winnerCar != null, 300));
         Assert.Contains("CONGRATULATIONS", Play.Do("RetireController.RetireMessage"));
         string screen = Play.Do("RetireController.Retire");
         Assert.Equal((2, 0, 1, 0), (PlayerPrefs.GetInt("retireLevel"), PlayerPrefs.GetInt("level"), PlayerPrefs.GetInt("generationNumber"), PlayerPrefs.GetInt("speedPoints")));
