@@ -14,7 +14,7 @@ namespace UnityEngine.Advertisements
         public static bool isShowing => EngineLoop.unscaledTime < showingUntil;
 
         /// <summary>Ads load during the scene's first frame and are ready from its second.</summary>
-        public static bool IsReady() => EngineLoop.frames - EngineLoop.sceneStart > 1;
+        public static bool IsReady() => EngineLoop.frames > 1;
 
         /// <summary>Only the "StartGame" placement is ready.</summary>
         public static bool IsReady(string placementId) => placementId == "StartGame" && IsReady();
