@@ -206,13 +206,13 @@ public class Car : NeuralNetwork
     {
         // Checkpoints are found by name, so each must be called "CheckPoint " followed by its
         // number.
-        GameObject test = GameObject.Find("CheckPoint " + checkPoint);
-        if (test != null && !GameObject.FindWithTag("GameManager").GetComponent<GameManager>().destroyAll)
+        GameObject checkPointLine = GameObject.Find("CheckPoint " + checkPoint);
+        if (checkPointLine != null && !GameObject.FindWithTag("GameManager").GetComponent<GameManager>().destroyAll)
         {
             // Laps weigh more than checkpoints, which weigh more than distance: 1 lap, checkpoint
             // 3 and 40 units give 10340.
-            fitness = (laps * 10000) + (checkPoint * 100) + Vector2.Distance(rb.position, test.transform.position);
-            Debug.DrawLine(rb.position, test.transform.position, Color.green);
+            fitness = (laps * 10000) + (checkPoint * 100) + Vector2.Distance(rb.position, checkPointLine.transform.position);
+            Debug.DrawLine(rb.position, checkPointLine.transform.position, Color.green);
         }
     }
 

@@ -201,7 +201,7 @@ public class GameManager : MonoBehaviour
             CarPopulation[i].GetComponent<Car>().InicializeCopy(fitnessCar); // Last bike is a copy of the better of the last wave.
             CarPopulation[i].GetComponent<Car>().spriteID = 2;
             }else{
-                CarPopulation[i].GetComponent<Car>().InicializeMuted(fitnessCar, 250); // Others are a modified of the better of the last wave.
+                CarPopulation[i].GetComponent<Car>().InicializeMutated(fitnessCar, 250); // Others are a modified of the better of the last wave.
             }
         }
         lastFitnessCar = fitnessCar;

@@ -61,7 +61,7 @@ using UnityEngine;
     /// <summary>
     /// Builds a copy with the same shape and then mutates it. The source network is not changed.
     /// </summary>
-    public void InicializeMuted(NeuralNetwork copyNetwork, float mutationRate = 100)
+    public void InicializeMutated(NeuralNetwork copyNetwork, float mutationRate = 100)
     {
         layers = new int[copyNetwork.layers.Length];
         for (int i = 0; i < copyNetwork.layers.Length; i++)

@@ -37,7 +37,7 @@ public class SkillsManager : MonoBehaviour {
 	public float genTimeValue;
 	public Text priceDisplay;
 	private float price;
-	private string priceArray;
+	private string priceText;
 
 	// Use this for initialization
 	void Start () {
@@ -118,16 +118,16 @@ public class SkillsManager : MonoBehaviour {
 	price = GetSkillPrice(4);
 	// For example, 1280 shows as 1.28K.
 	if(price >= 1000000){
-	    priceArray = ((Math.Round(price/1000000, 3)).ToString()) + "M";
+	    priceText = ((Math.Round(price/1000000, 3)).ToString()) + "M";
 	}else
 	if(price >= 1000){
-	    priceArray = ((Math.Round(price/1000, 3)).ToString()) + "K";
+	    priceText = ((Math.Round(price/1000, 3)).ToString()) + "K";
 	}else if(price > 0){
-	    priceArray = price.ToString();
+	    priceText = price.ToString();
 	}else{
-	    priceArray = "MAX";
+	    priceText = "MAX";
 	}
-	priceDisplay.text = "Next Point Price: " + priceArray;
+	priceDisplay.text = "Next Point Price: " + priceText;
 	}
 
 	/// <summary>

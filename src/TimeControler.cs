@@ -55,18 +55,18 @@ public class TimeControler : MonoBehaviour
 
         //Update of the best time display
 
-        float mins1 = Mathf.Floor(bestTime[GetComponentInParent<GameManager>().getLevel()] / 60);
-        // Example: 83.456 s gives mins 1 and seconds 23.456, shown as "1 : 23.456".
-        float seconds1 = bestTime[GetComponentInParent<GameManager>().getLevel()] - mins1 * 60;
-        seconds1 = (float)System.Math.Round(seconds1, 3);
-        bestTimeDisplay.text = mins1 + " : " + (seconds1);
+        float bestMins = Mathf.Floor(bestTime[GetComponentInParent<GameManager>().getLevel()] / 60);
+        // Example: 83.456 s gives bestMins 1 and bestSeconds 23.456, shown as "1 : 23.456".
+        float bestSeconds = bestTime[GetComponentInParent<GameManager>().getLevel()] - bestMins * 60;
+        bestSeconds = (float)System.Math.Round(bestSeconds, 3);
+        bestTimeDisplay.text = bestMins + " : " + bestSeconds;
 
         //Update of the current time display
 
-        float mins2 = Mathf.Floor(currentTime / 60);
-        float seconds2 = currentTime - mins2 * 60;
-        seconds2 = (float)System.Math.Round(seconds2, 3);
-        timeDisplay.text = mins2 + " : " + (seconds2);
+        float mins = Mathf.Floor(currentTime / 60);
+        float seconds = currentTime - mins * 60;
+        seconds = (float)System.Math.Round(seconds, 3);
+        timeDisplay.text = mins + " : " + seconds;
 
         //Update of the score display
 

@@ -60,9 +60,9 @@ public class JobTests
         copy.InicializeCopy(network);
         Assert.Equal(outputs, Outputs(copy));
 
-        NeuralNetwork muted = new NeuralNetwork();
-        muted.InicializeMuted(network);
-        Assert.NotEqual(outputs, Outputs(muted));
+        NeuralNetwork mutated = new NeuralNetwork();
+        mutated.InicializeMutated(network);
+        Assert.NotEqual(outputs, Outputs(mutated));
         Assert.Equal(outputs, Outputs(network));
 
         network.SaveNeuralNetwork(network);
