@@ -53,8 +53,7 @@ public class Car : NeuralNetwork
         speedVector = transform.up;                                     // Set the initial direction of the car.
         rb = GetComponent<Rigidbody2D>();
 
-        Vector2 temp = speedVector * minSpeed;
-        rb.AddForce(temp);
+        rb.AddForce(speedVector * minSpeed);
         
         layerMaskRoad = LayerMask.GetMask("Road");
 

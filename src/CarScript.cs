@@ -30,8 +30,7 @@ public class CarScript : MonoBehaviour
     void Start()
     {
         rb = GetComponent<Rigidbody2D>();
-        Vector2 temp = transform.up * minSpeed;
-        rb.AddForce(temp);
+        rb.AddForce(transform.up * minSpeed);
         fitness = 0;
 
         layerMaskRoad = LayerMask.GetMask("Road");

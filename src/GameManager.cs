@@ -99,7 +99,7 @@ public class GameManager : MonoBehaviour
                 {
                     maxFistness =  (float) System.Math.Round(CarPopulation[i].GetComponent<Car>().GetFitness(), 1);
                     fitnessCar = CarPopulation[i].GetComponent<Car>().GetNeuralNetwork();
-                    cameraController.setFirstCart(CarPopulation[i].gameObject);
+                    cameraController.setFirstCart(CarPopulation[i]);
                 }
             }
             else  //if car is destroyed, decreases population
@@ -242,8 +242,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void ChangeLevel(int i)
     {
-        int j = level;
-        GameObject.Find("Grid/Lvl " + (j + 1) + "/CheckPoints").SetActive(false);
+        GameObject.Find("Grid/Lvl " + (level + 1) + "/CheckPoints").SetActive(false);
         GameObject.Find("Grid/Lvl " + (i + 1)).transform.Find("CheckPoints").gameObject.SetActive(true);
         level = i;
         PlayerPrefs.SetInt("level", level);

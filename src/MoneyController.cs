@@ -36,21 +36,21 @@ public class MoneyController : MonoBehaviour
         if (money >= 1000000000000)
         {
             // Each unit rounds to three decimals; 2,500,000,000,000 shows as 2.5T.
-            moneyText = (Math.Round((double)(money / 1000000000000), 3)) + "T";
+            moneyText = Math.Round(money / 1000000000000, 3) + "T";
         }
         else if (money >= 1000000000)
         {
-            moneyText = (Math.Round((double)(money / 1000000000), 3)) + "B";
+            moneyText = Math.Round(money / 1000000000, 3) + "B";
         }
         else if (money >= 1000000)
         {
-            moneyText = (Math.Round((double)(money / 1000000), 3)) + "M";
+            moneyText = Math.Round(money / 1000000, 3) + "M";
         }
         else if (money >= 1000){
-            moneyText = (Math.Round((double)(money / 1000), 3)) + "K";
+            moneyText = Math.Round(money / 1000, 3) + "K";
         }
         else if (money >= 0){
-            moneyText = (Math.Round((double)(money),1)) + "";
+            moneyText = Math.Round(money,1) + "";
         }
         moneyDisplay.text = "Money: " + moneyText;
         moneyBonusDisplay.text = "Money multiplier: x" + totalBonus;

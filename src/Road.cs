@@ -19,6 +19,6 @@ public class Road : MonoBehaviour {
             rot.x = 0;
             rot.y = 0;
 
-        Destroy(Instantiate(explosion_effect, col.gameObject.transform.position, rot).gameObject, 0.5f);
+        Destroy(Instantiate(explosion_effect, col.gameObject.transform.position, rot), 0.5f);
 	}
 }

@@ -107,7 +107,7 @@ public class TimeControler : MonoBehaviour
                     // network survives the car's removal.
                     winnerCar = Instantiate(col.gameObject);
                     winnerCar.GetComponent<Car>().InicializeCopy(col.gameObject.GetComponent<NeuralNetwork>().GetNeuralNetwork());
-                    winnerCar.gameObject.SetActive(false);
+                    winnerCar.SetActive(false);
 
                     // The best time is checked after newLvl(), so getLevel() is read after that
                     // call; the record goes to whatever index it then returns.
