@@ -4,14 +4,14 @@ public class Road : MonoBehaviour {
 
     public GameObject explosion_effect;
 
-	/// <summary>
-	/// Bikes that touch this collider are destroyed. The explosion gets only a Z rotation, so it
-	/// stays flat in 2D and is removed after half a second.
-	/// </summary>
 	private void OnTriggerExit2D(Collider2D col)
 	{
 	}
 
+	/// <summary>
+	/// Bikes that touch this collider are destroyed. The explosion gets only a Z rotation, so it
+	/// stays flat in 2D and is removed after half a second.
+	/// </summary>
 	private void OnTriggerEnter2D(Collider2D col)
 	{
 			Destroy (col.gameObject);

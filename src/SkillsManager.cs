@@ -131,8 +131,7 @@ public class SkillsManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Money is spent before the pool cap is checked, so buying into a full pool still charges the
-	/// price.
+	/// A full pool is priced at -1, which Buy refuses, so it is never charged.
 	/// </summary>
 	public void BuySkillPoint(int skillTipe)
 	{

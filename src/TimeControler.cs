@@ -88,7 +88,7 @@ public class TimeControler : MonoBehaviour
 
         if(col.GetComponent<Car>().checkPoint > 2)
         {
-            // Clearing validLap forces the next lap to pass MidLine again before it counts.
+            // validLap is cleared for the next lap; the lap counts whether or not it was set.
             col.gameObject.GetComponent<Car>().validLap = false;
             col.gameObject.GetComponent<Car>().lapTime = 0f;
             col.gameObject.GetComponent<Car>().laps++;
